@@ -1,0 +1,28 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Crea el canal WCF de tipo T hacia el servidor de aplicaciones.
+    /// </summary>
+    /// <typeparam name="T">Contrato del servicio</typeparam>
+    public class ServiceWrapper<T>
+    {
+        /// <summary>
+        /// Canal al servicio
+        /// </summary>
+        public T Channel { get; private set; }
+
+        /// <summary>
+        /// Crea el canal a net.tcp://valueB/valueA. El contrato exige sesión, por eso NetTcpBinding.
+        /// </summary>
+        /// <param name="valueA">nombre de la dirección</param>
+        /// <param name="valueB">Maquina o IP, con :puerto si lo lleva</param>
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            ChannelFactory<T> l_factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                                                                new EndpointAddress("net.tcp://" + valueB + "/" + valueA));
+            Channel = l_factory.CreateChannel();
+        }
+    }
+}
