@@ -79,7 +79,10 @@ namespace AppServerStub
         {
             lock (g_providers)
             {
-                List<string> l_rows = Rows(ProviderName).Take(Count < 0 ? int.MaxValue : Count).ToList();
+                // Solo las filas que contienen el texto de cada parámetro
+                string[] l_params = Params.Select(Text).ToArray();
+                List<string> l_rows = Rows(ProviderName).Where(l_row => l_params.All(l_row.Contains))
+                                                        .Take(Count < 0 ? int.MaxValue : Count).ToList();
                 RecsOut = l_rows.Count;
                 // El tag devuelve el usuario de la sesión que leyó
                 OwnerData = g_user;
