@@ -52,7 +52,7 @@ namespace AppServerStub
         private static List<string> Rows(string pProviderName)
         {
             List<string> l_rows;
-            if (!g_providers.TryGetValue(pProviderName ?? "", out l_rows))
+            if (!g_providers.TryGetValue(pProviderName, out l_rows))
                 throw new FaultException("El proveedor " + pProviderName + " no existe");
             return l_rows;
         }
