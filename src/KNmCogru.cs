@@ -89,15 +89,10 @@ namespace KNmCogruBD
                     return l_out;
 
             }
-            catch (TimeoutException )
+            catch (TimeoutException ex_Timeout)
             {
-                InicializaServer();
-                Object l_out = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (l_out == null)
-                    return DBNull.Value;
-                else
-                    return l_out;
-
+                // The server may already have applied the delta, so it is not sent again.
+                throw new COMException(ex_Timeout.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -377,19 +372,17 @@ namespace KNmCogruBD
             }
             catch (CommunicationException l_ex)
             {
-                // A lost or timed-out link during login does not raise: it returns 0, the value
-                // that also means success, with 0 as the output and the exception text as the
-                // error. Callers and InicializaServer have to check p_txtError to tell the two
-                // apart.
+                // A lost or timed-out link during login does not raise: it returns 1, the error
+                // code, with 0 as the output and the exception text as the error.
                 p_data_out = 0;
                 p_txtError = l_ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException l_ex)
             {
                 p_data_out = 0;
                 p_txtError = l_ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception l_ex)
             {
@@ -694,8 +687,10 @@ namespace KNmCogruBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the one it held before. Every reconnect passes
-            // through here, so each retry gets a new channel object.
+            // Aborts the channel it held before, which after a link failure may be faulted. Every
+            // reconnect passes through here, so each retry gets a new channel object.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmCogruWCF>(valueA, valueB)).Channel;
         }
 
@@ -709,8 +704,7 @@ namespace KNmCogruBD
             Set_Appserver(g_valueA, g_valueB);
             // Logs in again with the input saved by the last ProgramLogin, so ProgramLogin must
             // have run once before any reconnect. A result of 1 raises the server's error text as
-            // a COMException. A communication or timeout failure here makes ProgramLogin return 0,
-            // so it does not raise, and the retried call then meets the same broken link.
+            // a COMException, also when the link fails during this login.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
 

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
 using AppServerStub;
 using KNmCogruBD;
 using Xunit;
@@ -140,6 +143,17 @@ namespace KNmCogruBD.Tests
             Assert.Equal(2, l_params);
             l_params = "";
             Assert.Equal("A\nB", l_kn.AS_GetRecords("escritura", -1, out l_recs, 0, null, ref l_params, ref l_owner));
+
+            // El canal vence al segundo y el servidor queda ocupado 3 s: el delta, que el servidor
+            // aplica después, no se envía otra vez
+            ((IContextChannel)typeof(KNmCogru).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(l_kn)).OperationTimeout = TimeSpan.FromSeconds(1);
+            object l_providers = typeof(AppServer).GetField("g_providers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Task l_ocupado = Task.Run(() => { lock (l_providers) Thread.Sleep(3000); });
+            Thread.Sleep(200);
+            Assert.EndsWith("ingrese nuevamente", Assert.Throws<COMException>(() => l_kn.AS_ApplyUpdates("escritura", "C", 0, out l_errores, ref l_owner)).Message);
+            l_ocupado.Wait();
+            Thread.Sleep(500);
+            Assert.Equal("A\nB\nC", Conectar("ana").AS_GetRecords("escritura", -1, out l_recs, 0, null, ref l_params, ref l_owner));
         }
 
         [Fact]
@@ -168,7 +182,7 @@ namespace KNmCogruBD.Tests
                 Assert.Equal("fila", l_reintenta.AS_GetRecords("enlace", -1, out l_recs, 0, null, ref l_params, ref l_owner));
                 Assert.Equal("ana", l_owner);
                 Assert.EndsWith("ingrese nuevamente", Assert.Throws<COMException>(() => l_noReintenta.BuscarFechaServidor()).Message);
-                Assert.Equal(0, l_login.ProgramLogin(new object[] { "ana" }, out l_out, out l_error));
+                Assert.Equal(1, l_login.ProgramLogin(new object[] { "ana" }, out l_out, out l_error));
                 Assert.NotEqual("", l_error);
             }
             finally
