@@ -566,9 +566,7 @@ namespace KNmCogruBD
             {
                 // Needs an object[]; other types become a wrapped InvalidCastException.
                 Object[] l_arrPrograma = (Object[])pDataIN;
-                int l_res = com.GenerarRMT(l_arrPrograma);
-
-                return l_res;
+                return com.GenerarRMT(l_arrPrograma);
             }
             catch (FaultException l_ex_fault)
             {
@@ -731,7 +729,7 @@ namespace KNmCogruBD
             {
                 // Verification of Channel State before Dispose
                 if (((IClientChannel)com).State == CommunicationState.Faulted) { ((IClientChannel)com).Abort(); }
-                else { ((ICommunicationObject)(IClientChannel)com).Close(); }
+                else { ((IClientChannel)com).Close(); }
 
             }
 
