@@ -358,11 +358,11 @@ namespace KNmCogruBD
                 // Kept before the cast and the call so InicializaServer can log in again with the
                 // same data after a reconnect. It is stored even when the login itself fails.
                 g_data_in = p_data_in;
-                Object[] pDataIN = (Object[])p_data_in;
-                Object[] pDataOUT;
-                int l_res = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                Object[] l_array_in = (Object[])p_data_in;
+                Object[] l_array_out;
+                int l_res = com.ProgramLogin(l_array_in, out l_array_out, out p_txtError);
 
-                p_data_out = pDataOUT;
+                p_data_out = l_array_out;
                 return l_res;
             }
             catch (FaultException l_ex_fault)
@@ -412,9 +412,9 @@ namespace KNmCogruBD
                 l_array_in = (Object[])pDataIN;
             try
             {
-                Object[] pDataOut1;
-                int l_res = com.Generic(l_array_in, out pDataOut1);
-                pDataOUT = pDataOut1;
+                Object[] l_array_out;
+                int l_res = com.Generic(l_array_in, out l_array_out);
+                pDataOUT = l_array_out;
                 return l_res;
 
             }
@@ -528,9 +528,9 @@ namespace KNmCogruBD
                 // The cast is inside the try, so an input that is not an array is reported as
                 // InvalidCastException plus its message.
                 Object[] l_arrPrograma = (Object[])pArrPrograma;
-                Object[] pDataOUT1;
-                com.BuscarPathProgramaArreglo(l_arrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT1);
-                pDataOUT = pDataOUT1;
+                Object[] l_array_out;
+                com.BuscarPathProgramaArreglo(l_arrPrograma, pStParams, pStTipUsua, pStCodUsua, out l_array_out);
+                pDataOUT = l_array_out;
             }
             catch (FaultException l_ex_fault)
             {
@@ -565,8 +565,8 @@ namespace KNmCogruBD
             try
             {
                 // Needs an object[]; other types become a wrapped InvalidCastException.
-                Object[] l_arrPrograma = (Object[])pDataIN;
-                return com.GenerarRMT(l_arrPrograma);
+                Object[] l_array_in = (Object[])pDataIN;
+                return com.GenerarRMT(l_array_in);
             }
             catch (FaultException l_ex_fault)
             {
@@ -601,8 +601,8 @@ namespace KNmCogruBD
             try
             {
                 // Needs an object[]; nothing is retried after a link failure.
-                Object[] l_arrPrograma = (Object[])pDataIN;
-                com.AsignaEmpresa(l_arrPrograma);
+                Object[] l_array_in = (Object[])pDataIN;
+                com.AsignaEmpresa(l_array_in);
             }
             catch (FaultException l_ex_fault)
             {
@@ -636,10 +636,10 @@ namespace KNmCogruBD
         {
             try
             {
-                Object[] l_arrPrograma = (Object[])pDataIN;
-                Object[] pDataOUT1;
-                int l_res = com.EjecutarSQL(l_arrPrograma, out pDataOUT1, out pStError);
-                pDataOUT = pDataOUT1;
+                Object[] l_array_in = (Object[])pDataIN;
+                Object[] l_array_out;
+                int l_res = com.EjecutarSQL(l_array_in, out l_array_out, out pStError);
+                pDataOUT = l_array_out;
                 return l_res;
             }
             catch (FaultException l_ex_fault)
@@ -650,19 +650,19 @@ namespace KNmCogruBD
             catch (CommunicationException )
             {
                 InicializaServer();
-                Object[] l_arrPrograma = (Object[])pDataIN;
-                Object[] pDataOUT2;
-                int l_res = com.EjecutarSQL(l_arrPrograma, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
+                Object[] l_array_in = (Object[])pDataIN;
+                Object[] l_array_out;
+                int l_res = com.EjecutarSQL(l_array_in, out l_array_out, out pStError);
+                pDataOUT = l_array_out;
                 return l_res;
             }
             catch (TimeoutException )
             {
                 InicializaServer();
-                Object[] l_arrPrograma = (Object[])pDataIN;
-                Object[] pDataOUT2;
-                int l_res = com.EjecutarSQL(l_arrPrograma, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
+                Object[] l_array_in = (Object[])pDataIN;
+                Object[] l_array_out;
+                int l_res = com.EjecutarSQL(l_array_in, out l_array_out, out pStError);
+                pDataOUT = l_array_out;
                 return l_res;
             }
             catch (Exception l_ex)
