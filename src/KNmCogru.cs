@@ -36,11 +36,11 @@ namespace KNmCogruBD
         /// <summary>
         /// Almacena el nombre de la dirección
         /// </summary>
-        private string g_valueA;
+        private string g_nombreDireccion;
         /// <summary>
         /// Almacena la IP/MAquina
         /// </summary>
-        private string g_valueB;
+        private string g_maquina;
 
         /// <summary>
         /// Mensaje
@@ -683,8 +683,8 @@ namespace KNmCogruBD
         /// <param name="valueB">Maquina o IP</param>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_nombreDireccion = valueA;
+            g_maquina = valueB;
             // Aborts the channel it held before, which after a link failure may be faulted. Every
             // reconnect passes through here, so each retry gets a new channel object.
             if (com != null)
@@ -699,7 +699,7 @@ namespace KNmCogruBD
         {
             // Rebuilds the channel from the address values kept by the last Set_Appserver. Before
             // that call both values are null.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_nombreDireccion, g_maquina);
             // Logs in again with the input saved by the last ProgramLogin, so ProgramLogin must
             // have run once before any reconnect. A result of 1 raises the server's error text as
             // a COMException, also when the link fails during this login.

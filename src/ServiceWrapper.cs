@@ -14,14 +14,14 @@ namespace KactusDiscovery
         public T Channel { get; private set; }
 
         /// <summary>
-        /// Crea el canal a net.tcp://valueB/valueA. El contrato exige sesión, por eso NetTcpBinding.
+        /// Crea el canal a net.tcp://pMaquina/pNombreDireccion. El contrato exige sesión, por eso NetTcpBinding.
         /// </summary>
-        /// <param name="valueA">nombre de la dirección</param>
-        /// <param name="valueB">Maquina o IP, con :puerto si lo lleva</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="pNombreDireccion">nombre de la dirección</param>
+        /// <param name="pMaquina">Maquina o IP, con :puerto si lo lleva</param>
+        public ServiceWrapper(string pNombreDireccion, string pMaquina)
         {
             ChannelFactory<T> l_factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                                                                new EndpointAddress("net.tcp://" + valueB + "/" + valueA));
+                                                                new EndpointAddress("net.tcp://" + pMaquina + "/" + pNombreDireccion));
             Channel = l_factory.CreateChannel();
         }
     }
